@@ -1,0 +1,44 @@
+using System;
+using System.Windows.Forms;
+
+
+namespace GPSSampleSmartphone
+{
+    public class Core
+    {
+        
+        /// <summary>
+        /// Drops the last four characters of CodeBase, then everything from the last backslash. For
+        /// example, "\Program Files\App\App.exe" becomes "\Program Files\App\".
+        /// </summary>
+        public static string RunningDir()
+        {
+            string s = System.Reflection.Assembly.GetCallingAssembly().GetName().CodeBase;
+            s = s.Substring(0, s.Length - 4);
+            s = s.Substring(0, s.LastIndexOf("\\"));
+
+            return s +"\\";
+        }
+
+        public static int DPI(Form frm)
+        {
+            System.Drawing.SizeF sc = frm.CurrentAutoScaleDimensions;
+            int wWidth = (int)sc.Width;
+            
+            return wWidth;
+            
+            
+        }
+
+        /// <summary>
+        /// Scales a 96-dpi layout value, e.g. 50 at 192 dpi gives 100.
+        /// </summary>
+        public static int ResolutionScale(int scalevalue, int dpi)
+        {
+            if (dpi != 96)
+                return System.Convert.ToInt32(scalevalue * (dpi / 96.0));
+            else
+                return scalevalue;
+        }
+    }
+    }
