@@ -55,8 +55,8 @@ namespace GPSd
     public void GPSMessage(string message)
     {
       // A failed send removes that client from connections inside this loop, and a foreach would
-      // throw on the changed list.
-      for (int i=0;i<connections.Count;i++)
+      // throw on the changed list. Walking from the end keeps the clients not yet sent to in place.
+      for (int i=connections.Count-1;i>=0;i--)
       {
         ProcessClientRequest cl = connections[i];
         cl.GPSMessage(message);

@@ -115,22 +115,22 @@ namespace GPSdClient
                 int begin = readbuffer.IndexOf("$");
                 // A partial sentence stays in the buffer until a later read brings its "\r\n"
                 // terminator.
-                if (begin > -1)
+                while (begin > -1)
                 {
                     // Find the end of the sentence.
                     int end = readbuffer.IndexOf("\r\n", begin);
-                    // Once a complete sentence is found the whole buffer is cleared, so any
-                    // further sentences that arrived in the same read are dropped, and only one
-                    // event fires per read.
-                    if (end > -1)
-                    {
-                        // Get it.
-                        string submstring = readbuffer.Substring(begin, end - begin);
-                        // Reset the buffer
-                        readbuffer = "";
-                        // Fire an event to anything registered for it.
-                        GPSChanged(this,submstring);
-                    }
+                    // Each complete sentence is raised in turn; what follows its "\r\n" stays in
+                    // the buffer, so later sentences of the same read and the start of a split
+                    // one are kept.
+                    if (end == -1)
+                        break;
+                    // Get it.
+                    string submstring = readbuffer.Substring(begin, end - begin);
+                    // Keep the rest of the buffer
+                    readbuffer = readbuffer.Substring(end + 2);
+                    // Fire an event to anything registered for it.
+                    GPSChanged(this,submstring);
+                    begin = readbuffer.IndexOf("$");
                 }
             }
 
