@@ -8,16 +8,16 @@ namespace GPSSampleSmartphone
     {
         
         /// <summary>
-        /// Drops the last four characters of CodeBase, then everything from the last backslash. For
-        /// example, "\Program Files\App\App.exe" becomes "\Program Files\App\".
+        /// Drops the last four characters of the assembly's path, then everything from the last
+        /// directory separator. For example, "\Program Files\App\App.exe" becomes "\Program Files\App\".
         /// </summary>
         public static string RunningDir()
         {
-            string s = System.Reflection.Assembly.GetCallingAssembly().GetName().CodeBase;
+            string s = System.Reflection.Assembly.GetCallingAssembly().Location;
             s = s.Substring(0, s.Length - 4);
-            s = s.Substring(0, s.LastIndexOf("\\"));
+            s = s.Substring(0, s.LastIndexOf(System.IO.Path.DirectorySeparatorChar));
 
-            return s +"\\";
+            return s + System.IO.Path.DirectorySeparatorChar;
         }
 
         public static int DPI(Form frm)

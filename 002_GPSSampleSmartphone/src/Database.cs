@@ -35,10 +35,10 @@ namespace GPSSampleSmartphone
 		protected Database()
 			{ System.Reflection.Assembly assemblyInfo =
 						System.Reflection.Assembly.GetCallingAssembly();
-			string name = assemblyInfo.GetName().CodeBase;
-			// Keeps everything up to and including the last backslash, so the data file sits in
-			// the program's own folder.
-			name = name.Substring(0, name.LastIndexOf("\\") + 1);
+			string name = assemblyInfo.Location;
+			// Keeps everything up to and including the last directory separator, so the data file
+			// sits in the program's own folder.
+			name = name.Substring(0, name.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 			string appdatabasefilename			// connect to this database file
 					= @"AppStore.sdf";
 			cn = new SqlCeConnection("Data Source=" + name + appdatabasefilename);
