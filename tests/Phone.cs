@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Mono.Data.Sqlite;
@@ -50,6 +51,50 @@ namespace GPS.Tests
       ui.Start();
       shown.WaitOne(10000);
       return form;
+    }
+
+    /// <summary>A control or menu item of a form, by its field's name.</summary>
+    public static T Get<T>(Form form, string name)
+    {
+      return (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+    }
+
+    /// <summary>
+    /// On the UI thread: once a form that matches is open (a dialog the next click shows), runs
+    /// answer on it. A timer of the UI thread keeps ticking while the dialog is modal.
+    /// </summary>
+    public static void Answer(Func<Form, bool> match, Action<Form> answer)
+    {
+      System.Windows.Forms.Timer t = new System.Windows.Forms.Timer();
+      t.Interval = 100;
+      t.Tick += delegate
+      {
+        foreach (Form f in Application.OpenForms)
+          if (f.Visible && match(f))
+          {
+            t.Stop();
+            answer(f);
+            return;
+          }
+      };
+      t.Start();
+    }
+
+    /// <summary>Clicks a menu item on the form's thread and returns when its handler has.</summary>
+    public static void Click(Form form, string item)
+    {
+      On(form, () => { Get<MenuItem>(form, item).PerformClick(); return 0; });
+    }
+
+    /// <summary>Opens the menu (its Popup handler sets what is enabled) and says if item is.</summary>
+    public static bool Enabled(Form form, string menu, string item)
+    {
+      return On(form, () =>
+      {
+        typeof(MenuItem).GetMethod("OnPopup", BindingFlags.NonPublic | BindingFlags.Instance)
+          .Invoke(Get<MenuItem>(form, menu), new object[] { EventArgs.Empty });
+        return Get<MenuItem>(form, item).Enabled;
+      });
     }
 
     public static R On<R>(Control c, Func<R> f)

@@ -173,8 +173,9 @@ namespace GPSSampleSmartphone
 			r.Rowid = Guid.NewGuid();
 			r.Email = email;
 			r.Fileas = fileas;
-			// Appends to the end of the order: with three recipients, the new one gets Pos 3.
-			r.Pos = recs.Length;
+			// Appends to the end of the order: one past the last Pos, which after a delete can be
+			// higher than the count.
+			r.Pos = recs.Length == 0 ? 0 : recs[recs.Length - 1].Pos + 1;
 			r.Update();
 			get_data();
 			// Selects the last row, which is where the entry with the highest Pos appears after
@@ -231,9 +232,10 @@ namespace GPSSampleSmartphone
 		private void mnumoveup_Click(object sender, System.EventArgs e)
 		{
 			int row = dataGrid1.CurrentCell.RowNumber;
-			recs[row].Pos--;
+			int pos = recs[row].Pos;
+			recs[row].Pos = recs[row-1].Pos;
 			recs[row].Update();
-			recs[row-1].Pos++;
+			recs[row-1].Pos = pos;
 			recs[row-1].Update();
 			get_data();
 		}
@@ -244,9 +246,10 @@ namespace GPSSampleSmartphone
 		private void menumovedown_Click(object sender, System.EventArgs e)
 		{
 			int row = dataGrid1.CurrentCell.RowNumber;
-			recs[row].Pos++;
+			int pos = recs[row].Pos;
+			recs[row].Pos = recs[row+1].Pos;
 			recs[row].Update();
-			recs[row+1].Pos--;
+			recs[row+1].Pos = pos;
 			recs[row+1].Update();
 			get_data();
 		}
@@ -295,7 +298,7 @@ namespace GPSSampleSmartphone
 			Recipients r =new Recipients();
 			// The record is only prepared here; this method does not store it, and it reloads only
 			// when the dialog returns OK.
-			r.Pos = recs.Length;
+			r.Pos = recs.Length == 0 ? 0 : recs[recs.Length - 1].Pos + 1;
 			r.Rowid = Guid.NewGuid();
 			dlg.Rec = r;
 			DialogResult dr = dlg.ShowDialog();
