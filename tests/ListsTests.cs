@@ -77,7 +77,7 @@ namespace GPS.Tests
       {
         Phone.Answer(f => f.Controls.OfType<Button>().Any(b => b.Text == "No"), box =>
         {
-          asked = string.Join(" ", box.Controls.OfType<Control>().Select(c => c.Text)) + box.Text;
+          asked = Phone.Get<string>(box, "msgbox_text");
           box.Controls.OfType<Button>().Single(b => b.Text == "No").PerformClick();
         });
         return 0;
@@ -85,7 +85,7 @@ namespace GPS.Tests
       Phone.Click(main, "mnusavepoi");
       Assert.Equal(0, new PoiAggregate().Count());
       Close(main);
-      Assert.NotNull(asked);
+      Assert.Equal("Position is not currently validated, proceed?", asked);
     }
 
     [Fact]

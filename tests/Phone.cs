@@ -53,7 +53,7 @@ namespace GPS.Tests
       return form;
     }
 
-    /// <summary>A control or menu item of a form, by its field's name.</summary>
+    /// <summary>A control or menu item of a form (or a message box's text), by its field's name.</summary>
     public static T Get<T>(Form form, string name)
     {
       return (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);

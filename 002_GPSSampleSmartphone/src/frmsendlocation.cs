@@ -105,7 +105,7 @@ namespace GPSSampleSmartphone
                 // The attachment is taken from this fixed path, not from the dialog's result, so
                 // any older file there is deleted first.
                 s = dlgPicture.InitialDirectory;
-                if (!s.EndsWith("\\")) s += "\\";
+                if (!s.EndsWith(Path.DirectorySeparatorChar.ToString())) s += Path.DirectorySeparatorChar;
                 s += dlgPicture.DefaultFileName;
                 if (File.Exists(s))
                 {

@@ -185,14 +185,17 @@ namespace GPSSampleSmartphone
             // menuItem8
             // 
             this.menuItem8.Text = "Stuck";
+            this.menuItem8.Click += new System.EventHandler(this.menuItem7_Click);
             // 
             // menuItem9
             // 
             this.menuItem9.Text = "Just Left";
+            this.menuItem9.Click += new System.EventHandler(this.menuItem7_Click);
             // 
             // menuItem10
             // 
             this.menuItem10.Text = "Please direct me from here";
+            this.menuItem10.Click += new System.EventHandler(this.menuItem7_Click);
             // 
             // cbphoto
             // 
