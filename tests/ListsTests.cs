@@ -65,7 +65,7 @@ namespace GPS.Tests
       Assert.Equal("Bridge", saved.Name);
       Assert.Equal(51.5009m, saved.Lat_);
       Assert.True(Phone.Enabled(main, "mnuoptions", "mnupois"));
-      Close(main);
+      Phone.Click(main, "exitMenuItem");
     }
 
     [Fact]
@@ -84,7 +84,7 @@ namespace GPS.Tests
       });
       Phone.Click(main, "mnusavepoi");
       Assert.Equal(0, new PoiAggregate().Count());
-      Close(main);
+      Phone.Click(main, "exitMenuItem");
       Assert.Equal("Position is not currently validated, proceed?", asked);
     }
 
@@ -121,7 +121,7 @@ namespace GPS.Tests
       Phone.Click(main, "mnupois");
       Assert.Equal(0, new PoiAggregate().Count());
       Assert.False(Phone.Enabled(main, "mnuoptions", "mnupois"));
-      Close(main);
+      Phone.Click(main, "exitMenuItem");
     }
 
     [Fact]
@@ -172,7 +172,7 @@ namespace GPS.Tests
       Recipients ben = new RecipientsAggregate().GetAllOrdered().Single();
       Assert.Equal("ben@example.net", ben.Email);
       Assert.True(Phone.Enabled(main, "mnuoptions", "mnusendlocation"));
-      Close(main);
+      Phone.Click(main, "exitMenuItem");
     }
 
     [Fact]

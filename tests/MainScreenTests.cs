@@ -23,7 +23,7 @@ namespace GPS.Tests
       Control status = main.Controls["status"];
       string expected = "Latitude\n   51.5009\nLongitude\n   -0.1243\nSatellite Count:\n   5/8 (5)\n";
       Assert.True(Phone.WaitFor(main, () => status.Text == expected), status.Text);
-      Phone.On(main, () => { main.Close(); return 0; });
+      Phone.Click(main, "exitMenuItem");
     }
   }
 }

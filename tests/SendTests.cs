@@ -89,7 +89,7 @@ namespace GPS.Tests
         Phone.Get<MenuItem>(d, "mnucancel").PerformClick();
       });
       Phone.Click(main, "mnusendlocation");
-      Phone.On(main, () => { main.Close(); return 0; });
+      Phone.Click(main, "exitMenuItem");
 
       Assert.Equal(new[] { "Ann", "Ben" }, recipients);
       Assert.Equal(new[] { "-- Please Select --", "Tower Bridge", "Greenwich" }.OrderBy(n => n), pois.OrderBy(n => n));
@@ -127,7 +127,7 @@ namespace GPS.Tests
         Phone.Get<MenuItem>(d, "mnusend").PerformClick();
       });
       Phone.Click(main, "mnusendlocation");
-      Phone.On(main, () => { main.Close(); return 0; });
+      Phone.Click(main, "exitMenuItem");
 
       Assert.Equal("Message sent!", sent);
       string mail = File.ReadAllText(Directory.GetFiles(outbox).Single());
@@ -172,14 +172,14 @@ namespace GPS.Tests
         Press(box, "No");
       });
       Phone.Click(main, "mnugeocache");
-      Phone.On(main, () => { main.Close(); return 0; });
+      Phone.Click(main, "exitMenuItem");
       Thread.Sleep(1000);
       Assert.Equal("Position Is Not Currently Valid, Lookup Anyway?", asked);
       Assert.Equal("", File.ReadAllText(browser));
 
       main = Main(Fix);
       Phone.Click(main, "mnugeocache");
-      Phone.On(main, () => { main.Close(); return 0; });
+      Phone.Click(main, "exitMenuItem");
       DateTime until = DateTime.Now.AddSeconds(10);
       while (File.ReadAllText(browser) == "" && DateTime.Now < until)
         Thread.Sleep(100);
