@@ -10,22 +10,7 @@ namespace GPS.Tests
   /// <summary>Save As POI, the POI's screen and the Recipiants screen, through their forms.</summary>
   public class ListsTests
   {
-    static readonly string[] Fix = {
-      "$GPGGA,120005.00,5130.0540,N,00007.4550,W,1,05,1.1,35.0,M,47.0,M,,*4D",
-      "$GPRMC,120005.00,A,5130.0540,N,00007.4550,W,1.5,45.0,141226,,,A*78" };
-
     public ListsTests() { Phone.FreshDatabase(); }
-
-    static Form1 Main(params string[] nmea)
-    {
-      string file = Path.GetTempFileName();
-      File.WriteAllLines(file, nmea);
-      Environment.SetEnvironmentVariable("PHONE_NMEA", file);
-      Form1 main = Phone.Show(() => new Form1());
-      Control status = main.Controls["status"];
-      Assert.True(Phone.WaitFor(main, () => status.Text.Contains("Latitude") || nmea.Length == 0));
-      return main;
-    }
 
     static void AddPoi(string name)
     {
@@ -43,7 +28,7 @@ namespace GPS.Tests
     [Fact]
     public void SaveAsPoiStoresTheFixUnderTheNameGivenAndCancelStoresNothing()
     {
-      Form1 main = Main(Fix);
+      Form1 main = Phone.Main(Phone.Fix);
       Assert.False(Phone.Enabled(main, "mnuoptions", "mnupois"));
       string shown = null;
       Phone.On(main, () =>
@@ -71,7 +56,7 @@ namespace GPS.Tests
     [Fact]
     public void WithNoFixSaveAsPoiAsksFirstAndNoStopsIt()
     {
-      Form1 main = Main();
+      Form1 main = Phone.Main();
       string asked = null;
       Phone.On(main, () =>
       {
@@ -93,7 +78,7 @@ namespace GPS.Tests
     {
       AddPoi("Bridge");
       AddPoi("Cafe");
-      Form1 main = Main(Fix);
+      Form1 main = Phone.Main(Phone.Fix);
       Phone.On(main, () =>
       {
         Phone.Answer(f => f is frmmanagepois, pois =>
@@ -130,7 +115,7 @@ namespace GPS.Tests
       string contacts = Path.GetTempFileName();
       File.WriteAllLines(contacts, new[] { "Ann Example,ann@example.org", "Ben Example,ben@example.org" });
       Environment.SetEnvironmentVariable("PHONE_CONTACTS", contacts);
-      Form1 main = Main(Fix);
+      Form1 main = Phone.Main(Phone.Fix);
       Assert.False(Phone.Enabled(main, "mnuoptions", "mnusendlocation"));
       string newemail = null;
       Phone.On(main, () =>
@@ -209,7 +194,6 @@ namespace GPS.Tests
       Assert.Equal(new[] { "C", "D", "A" }, order());
 
       // A new one after a delete still goes after the others, and moves up past the last.
-      Recipients added = new Recipients();
       Phone.On(form, () =>
       {
         Phone.Answer(f => f is frmeditrecipiant, d =>

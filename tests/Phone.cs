@@ -13,6 +13,23 @@ namespace GPS.Tests
   /// </summary>
   static class Phone
   {
+    /// <summary>A fix at 51.5009 N, 0.1243 W.</summary>
+    public static readonly string[] Fix = {
+      "$GPGGA,120005.00,5130.0540,N,00007.4550,W,1,05,1.1,35.0,M,47.0,M,,*4D",
+      "$GPRMC,120005.00,A,5130.0540,N,00007.4550,W,1.5,45.0,141226,,,A*78" };
+
+    /// <summary>The main screen, its GPS replaying these sentences; with some, once it shows a fix.</summary>
+    public static GPSSampleSmartphone.Form1 Main(params string[] nmea)
+    {
+      string file = Path.GetTempFileName();
+      File.WriteAllLines(file, nmea);
+      Environment.SetEnvironmentVariable("PHONE_NMEA", file);
+      GPSSampleSmartphone.Form1 main = Show(() => new GPSSampleSmartphone.Form1());
+      Control status = main.Controls["status"];
+      Xunit.Assert.True(WaitFor(main, () => status.Text.Contains("Latitude") || nmea.Length == 0));
+      return main;
+    }
+
     public static string Folder
     {
       get { return Path.GetDirectoryName(typeof(GPSSampleSmartphone.Database).Assembly.Location); }

@@ -11,26 +11,10 @@ namespace GPS.Tests
   /// <summary>Send Location and Geocaches, from the main screen's menu as the program runs them.</summary>
   public class SendTests
   {
-    // 51.5009 N, 0.1243 W
-    static readonly string[] Fix = {
-      "$GPGGA,120005.00,5130.0540,N,00007.4550,W,1,05,1.1,35.0,M,47.0,M,,*4D",
-      "$GPRMC,120005.00,A,5130.0540,N,00007.4550,W,1.5,45.0,141226,,,A*78" };
-
-    static Form1 Main(params string[] nmea)
-    {
-      string file = Path.GetTempFileName();
-      File.WriteAllLines(file, nmea);
-      Environment.SetEnvironmentVariable("PHONE_NMEA", file);
-      Environment.SetEnvironmentVariable("PHONE_MAIL_ACCOUNTS", "Personal,Work");
-      Form1 main = Phone.Show(() => new Form1());
-      Control status = main.Controls["status"];
-      Assert.True(Phone.WaitFor(main, () => status.Text.Contains("Latitude") || nmea.Length == 0));
-      return main;
-    }
-
     public SendTests()
     {
       Phone.FreshDatabase();
+      Environment.SetEnvironmentVariable("PHONE_MAIL_ACCOUNTS", "Personal,Work");
       int pos = 0;
       foreach (string name in new[] { "Ann", "Ben" })
       {
@@ -71,7 +55,7 @@ namespace GPS.Tests
     [Fact]
     public void SendLocationListsTheChoicesAndShowsTheDistanceToTheChosenPoi()
     {
-      Form1 main = Main(Fix);
+      Form1 main = Phone.Main(Phone.Fix);
       string[] recipients = null, pois = null, accounts = null, miles = null;
       Answer(main, f => f is frmsendlocation, d =>
       {
@@ -105,7 +89,7 @@ namespace GPS.Tests
       string outbox = Path.Combine(Path.GetTempPath(), "outbox-" + Guid.NewGuid().ToString("N"));
       Environment.SetEnvironmentVariable("PHONE_OUTBOX", outbox);
       File.Delete(Path.Combine(Phone.Folder, "capturepic.jpg"));
-      Form1 main = Main(Fix);
+      Form1 main = Phone.Main(Phone.Fix);
       string sent = null;
       Answer(main, f => f is frmsendlocation, d =>
       {
@@ -164,7 +148,7 @@ namespace GPS.Tests
       string browser = Path.GetTempFileName();
       Environment.SetEnvironmentVariable("PHONE_BROWSER_LOG", browser);
 
-      Form1 main = Main();
+      Form1 main = Phone.Main();
       string asked = null;
       Answer(main, f => HasButton(f, "No"), box =>
       {
@@ -177,7 +161,7 @@ namespace GPS.Tests
       Assert.Equal("Position Is Not Currently Valid, Lookup Anyway?", asked);
       Assert.Equal("", File.ReadAllText(browser));
 
-      main = Main(Fix);
+      main = Phone.Main(Phone.Fix);
       Phone.Click(main, "mnugeocache");
       Phone.Click(main, "exitMenuItem");
       DateTime until = DateTime.Now.AddSeconds(10);
