@@ -109,9 +109,9 @@ namespace GPS.Tests
         host.Stop();
         Isolated.WaitLogged(log, "GPSd Server Stopped", 1);
         Thread.Sleep(1200);
-        // OnStop stops the replay too: nothing more arrives.
+        // OnStop stops the replay too and ends the connection: nothing more arrives.
         while (client.Available > 0) client.Receive(new byte[4096]);
-        Assert.False(client.Poll(2000000, SelectMode.SelectRead));
+        Assert.Equal(0, client.Receive(new byte[4096]));
       }
     }
 
@@ -155,6 +155,33 @@ namespace GPS.Tests
       foreach (Socket s in new Socket[] { clients[0], clients[2] })
         for (int i = 0; i < 5; i++)
           Assert.Equal("line " + i + "\r\n", ReadLine(s));
+      ws.Stop();
+    }
+
+    [Fact]
+    public void ClientsComingAndGoingWhileMessagesAreSentLeaveTheListRight()
+    {
+      GPSd.WebServer ws = new GPSd.WebServer();
+      ws.Port = Isolated.FreePort();
+      int count = -1;
+      ws.ConnectionsChanged += delegate(object sender, int c) { count = c; };
+      ws.Start();
+      Thread.Sleep(500);
+      bool done = false;
+      new Thread(() =>
+      {
+        for (int i = 0; i < 300; i++)
+          Connect(ws.Port).Close();
+        done = true;
+      }).Start();
+      while (!done)
+        ws.GPSMessage("line\r\n");
+      for (int i = 0; i < 5; i++)
+      {
+        ws.GPSMessage("line\r\n");
+        Thread.Sleep(100);
+      }
+      Assert.Equal(0, count);
       ws.Stop();
     }
   }

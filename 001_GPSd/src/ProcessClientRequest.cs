@@ -43,5 +43,10 @@ namespace GPSd
  
     }
 
+    public void Close()
+    {
+      m_clientSocket.Close();
+    }
+
   }
 }

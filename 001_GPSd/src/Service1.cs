@@ -37,9 +37,10 @@ namespace GPSd
 
     protected override void Dispose(bool disposing)
     {
+      if (disposing)
+        wp.Dispose();
       if (disposing && (components != null))
       {
-        wp.Dispose();
         components.Dispose();
       }
       base.Dispose(disposing);

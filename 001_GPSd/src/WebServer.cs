@@ -18,6 +18,7 @@ namespace GPSd
 
     bool running = false;
     Thread wsthread = null;
+    Socket listensocket = null;
     List<ProcessClientRequest> connections = null;
 
     public event ConnectionsEventHandler ConnectionsChanged;
@@ -49,6 +50,12 @@ namespace GPSd
       if (wsthread == null)
         return;
       wsthread.Abort();
+      wsthread.Join();
+      // Frees the port and ends every client's connection.
+      listensocket.Close();
+      lock (connections)
+        foreach (ProcessClientRequest cl in connections)
+          cl.Close();
       Elements.Log("GPSd Server Stopped");
     }
 
@@ -56,6 +63,8 @@ namespace GPSd
     {
       // A failed send removes that client from connections inside this loop, and a foreach would
       // throw on the changed list. Walking from the end keeps the clients not yet sent to in place.
+      // The lock keeps the accept thread from changing the list meanwhile.
+      lock (connections)
       for (int i=connections.Count-1;i>=0;i--)
       {
         ProcessClientRequest cl = connections[i];
@@ -66,7 +75,7 @@ namespace GPSd
 
     void run()
     {
-      Socket listensocket = new Socket(AddressFamily.InterNetwork,SocketType.Stream, ProtocolType.Tcp);
+      listensocket = new Socket(AddressFamily.InterNetwork,SocketType.Stream, ProtocolType.Tcp);
 
 			IPEndPoint server = new IPEndPoint(IPAddress.Any, port);
 			try
@@ -93,10 +102,13 @@ namespace GPSd
         Socket clientsocket = listensocket.Accept();
         ProcessClientRequest pc = new ProcessClientRequest(clientsocket);
         pc.ClientDisconnected += new ProcessClientRequest.DisconnectedEventHandler(pc_ClientDisconnected);
+        lock (connections)
+        {
         connections.Add(pc);
         // Raised with the new count after every accept; the handler starts the GPS reader on the
         // first client.
         ConnectionsChanged(this, connections.Count);
+        }
       }
     }
 
@@ -104,6 +116,8 @@ namespace GPSd
     {
       ProcessClientRequest pc = (ProcessClientRequest)sender;
       int removeit = 0;
+      lock (connections)
+      {
       // Looks the client up by its Guid ID.
       foreach (ProcessClientRequest cl in connections)
       {
@@ -113,6 +127,7 @@ namespace GPSd
       }
       connections.RemoveAt(removeit);
       ConnectionsChanged(this, connections.Count);
+      }
     }
     public delegate void ConnectionsEventHandler(object sender, int connectionscount);
 

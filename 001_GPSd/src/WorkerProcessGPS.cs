@@ -24,6 +24,7 @@ namespace GPSd
 
     ThreadStart ts = null;
     Thread t = null;
+    Thread previous = null;
 
     System.Text.ASCIIEncoding ASCII = new System.Text.ASCIIEncoding();
 
@@ -36,6 +37,9 @@ namespace GPSd
 
     public void Start()
     {
+      // A thread still winding down after Stop is waited for by the new one, so the two never
+      // hold the port or the file at once.
+      previous = t;
       ts = new ThreadStart(this.run);
       t = new Thread(ts);
       t.Name = "GPS listener";
@@ -48,7 +52,8 @@ namespace GPSd
     public void Stop()
     {
       // Only clears the flag. The thread notices within its next sleep (10 ms for serial, about 1
-      // s for replay) and closes the port itself.
+      // s for replay) and closes the port or the file itself; a thread that a later Start has
+      // replaced ends the same way.
       Running = false;
     }
 
@@ -61,6 +66,8 @@ namespace GPSd
 
     private void run()
     {
+      if (previous != null)
+        previous.Join();
 
       fakefile = ConfigurationSettings.AppSettings["fakefile"];
       // A non-empty "fakefile" setting replays that file one line per second instead of opening
@@ -68,11 +75,14 @@ namespace GPSd
       if (!string.IsNullOrEmpty(fakefile))
       {
         Elements.Log("Starting GPS Using Fake " + fakefile);
-        while (Running)
+        while (Running && t == Thread.CurrentThread)
         {
           Read();
           Thread.Sleep(1000);
         }
+        if (streamreader != null)
+          streamreader.Close();
+        streamreader = null;
       }
       else
       {
@@ -83,7 +93,7 @@ namespace GPSd
       }
       // Data arrives through DataReceived on another thread. This loop only keeps the port open
       // until Running is cleared.
-      while (Running)
+      while (Running && t == Thread.CurrentThread)
         Thread.Sleep(10);
       closesp();
       }
