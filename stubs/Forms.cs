@@ -2,7 +2,7 @@
 // services these machines don't have). ChooseContactDialog lists the contacts of the text file
 // named by the PHONE_CONTACTS environment variable, a "Name,email" line each, to pick one or
 // Cancel. CameraCaptureDialog takes no picture: it writes a blank JPEG placeholder at
-// InitialDirectory + DefaultFileName and returns OK.
+// InitialDirectory + DefaultFileName, which FileName then gives, and returns OK.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -74,6 +74,7 @@ namespace Microsoft.WindowsMobile.Forms
     public string Title { get; set; }
     public string DefaultFileName { get; set; }
     public string InitialDirectory { get; set; }
+    public string FileName { get; private set; }
 
     public DialogResult ShowDialog()
     {
@@ -81,7 +82,8 @@ namespace Microsoft.WindowsMobile.Forms
       {
         using (Graphics g = Graphics.FromImage(picture))
           g.Clear(Color.White);
-        picture.Save(InitialDirectory + DefaultFileName, ImageFormat.Jpeg);
+        FileName = InitialDirectory + DefaultFileName;
+        picture.Save(FileName, ImageFormat.Jpeg);
       }
       return DialogResult.OK;
     }

@@ -62,6 +62,54 @@ namespace GPS.Tests
       Assert.Equal(2, all.GetAll().Length);
     }
 
+    /// <summary>The base class's file methods, as a table class derived from it reaches them.</summary>
+    class Store : Database
+    {
+      public bool Present() { return Database_Present(); }
+      public string Size() { return Database_Size(); }
+      public void Compacted() { Compact(); }
+    }
+
+    [Fact]
+    public void TheDatabaseFileIsFoundSizedAndCompactedInPlace()
+    {
+      Poi poi = new Poi(51.5m, -0.1m, "Home", Guid.NewGuid());
+      poi.Update();
+      Store store = new Store();
+      Assert.True(store.Present());
+      long bytes = new System.IO.FileInfo(System.IO.Path.Combine(Phone.Folder, "AppStore.sdf")).Length;
+      Assert.Equal(bytes / 1024 + ".0 KB (" + bytes + " Bytes)", store.Size());
+      store.Compacted();
+      store.Dispose();
+      Assert.Equal("Home", new PoiAggregate().GetAll().Single().Name);
+    }
+
+    [Fact]
+    public void ABatchWithAFailingRowIsRolledBackAndEndsCleanly()
+    {
+      // Each failure shows its error and asks to copy the SQL: OK, then No.
+      System.Windows.Forms.Timer boxes = new System.Windows.Forms.Timer();
+      boxes.Interval = 100;
+      boxes.Tick += delegate
+      {
+        foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms)
+          foreach (System.Windows.Forms.Button b in f.Controls.OfType<System.Windows.Forms.Button>())
+            if (b.Text == "OK" || b.Text == "No")
+            {
+              b.PerformClick();
+              return;
+            }
+      };
+      boxes.Start();
+      Guid key = Guid.NewGuid();
+      // The second row repeats the first one's key.
+      new PoiAggregate().BulkInsert(new[] { new Poi(1m, 1m, "A", key), new Poi(2m, 2m, "B", key), new Poi(3m, 3m, "C", Guid.NewGuid()) });
+      new RecipientsAggregate().BulkInsert(new[] { new Recipients("a@x.org", "A", 0, key), new Recipients("b@x.org", "B", 1, key), new Recipients("c@x.org", "C", 2, Guid.NewGuid()) });
+      boxes.Stop();
+      Assert.Equal(0, new PoiAggregate().Count());
+      Assert.Equal(0, new RecipientsAggregate().Count());
+    }
+
     [Fact]
     public void AMissingTableIsReportedAsMissing()
     {

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -9,7 +10,7 @@ using Xunit;
 namespace GPS.Tests
 {
   /// <summary>Send Location and Geocaches, from the main screen's menu as the program runs them.</summary>
-  public class SendTests
+  public class SendTests : IDisposable
   {
     public SendTests()
     {
@@ -37,6 +38,17 @@ namespace GPS.Tests
       }
     }
 
+    /// <summary>The phone's forms that a test opens next run in a culture with a decimal comma.</summary>
+    static void CommaCulture()
+    {
+      CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
+    }
+
+    public void Dispose()
+    {
+      CultureInfo.DefaultThreadCurrentCulture = null;
+    }
+
     static void Answer(Form main, Func<Form, bool> match, Action<Form> answer)
     {
       Phone.On(main, () => { Phone.Answer(match, answer); return 0; });
@@ -57,8 +69,10 @@ namespace GPS.Tests
     {
       Form1 main = Phone.Main(Phone.Fix);
       string[] recipients = null, pois = null, accounts = null, miles = null;
+      bool send = false, sendWithNoAccount = true;
       Answer(main, f => f is frmsendlocation, d =>
       {
+        send = Phone.Get<MenuItem>(d, "mnusend").Enabled;
         ComboBox cbpois = Phone.Get<ComboBox>(d, "cbpois");
         Label lbmiles = Phone.Get<Label>(d, "lbmiles");
         recipients = ((Recipients[])Phone.Get<ComboBox>(d, "cbrecipiants").DataSource).Select(r => r.Fileas).ToArray();
@@ -73,8 +87,17 @@ namespace GPS.Tests
         Phone.Get<MenuItem>(d, "mnucancel").PerformClick();
       });
       Phone.Click(main, "mnusendlocation");
+      Environment.SetEnvironmentVariable("PHONE_MAIL_ACCOUNTS", "");
+      Answer(main, f => f is frmsendlocation, d =>
+      {
+        sendWithNoAccount = Phone.Get<MenuItem>(d, "mnusend").Enabled;
+        Phone.Get<MenuItem>(d, "mnucancel").PerformClick();
+      });
+      Phone.Click(main, "mnusendlocation");
       Phone.Click(main, "exitMenuItem");
 
+      Assert.True(send);
+      Assert.False(sendWithNoAccount);
       Assert.Equal(new[] { "Ann", "Ben" }, recipients);
       Assert.Equal(new[] { "-- Please Select --", "Tower Bridge", "Greenwich" }.OrderBy(n => n), pois.OrderBy(n => n));
       Assert.Equal(new[] { "Personal", "Work" }, accounts);
@@ -89,6 +112,7 @@ namespace GPS.Tests
       string outbox = Path.Combine(Path.GetTempPath(), "outbox-" + Guid.NewGuid().ToString("N"));
       Environment.SetEnvironmentVariable("PHONE_OUTBOX", outbox);
       File.Delete(Path.Combine(Phone.Folder, "capturepic.jpg"));
+      CommaCulture();
       Form1 main = Phone.Main(Phone.Fix);
       string sent = null;
       Answer(main, f => f is frmsendlocation, d =>
@@ -118,7 +142,7 @@ namespace GPS.Tests
       string photo = Path.Combine(Phone.Folder, "capturepic.jpg");
       Assert.StartsWith("Account: Work\r\nTo: ben@example.org\r\nSubject: My Location\r\nAttachment: " + photo + "\r\n\r\n" +
         "Hello\r\n\r\n" +
-        "2.1 Miles from location to Tower Bridge (as the crow flys) \r\n\r\n" +
+        "2,1 Miles from location to Tower Bridge (as the crow flys) \r\n\r\n" +
         "Photo Attached Of Location\r\n" +
         "Click For Map Of Approximate Location\r\n\r\n" +
         "http://maps.live.com/default.aspx?v=2&cp=51.5009~-0.12425&", mail);
@@ -161,6 +185,7 @@ namespace GPS.Tests
       Assert.Equal("Position Is Not Currently Valid, Lookup Anyway?", asked);
       Assert.Equal("", File.ReadAllText(browser));
 
+      CommaCulture();
       main = Phone.Main(Phone.Fix);
       Phone.Click(main, "mnugeocache");
       Phone.Click(main, "exitMenuItem");

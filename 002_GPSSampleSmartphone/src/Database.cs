@@ -41,7 +41,9 @@ namespace GPSSampleSmartphone
 			name = name.Substring(0, name.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 			string appdatabasefilename			// connect to this database file
 					= @"AppStore.sdf";
-			cn = new SqlCeConnection("Data Source=" + name + appdatabasefilename);
+			strfile = name + appdatabasefilename;
+			strconnectionstring = formconnection(strfile, strpassword);
+			cn = new SqlCeConnection(strconnectionstring);
 			}
 
 		private string formconnection(string strfile,string strpassword)
@@ -147,6 +149,7 @@ namespace GPSSampleSmartphone
 				resultset = cmd.ExecuteResultSet(
 									ResultSetOptions.None);
 			} catch (SqlCeException e) {
+				if (!open) Close();
 				throw new Exception( e.Message +
 						"TableDirect - " + tablename); }
 			finally {

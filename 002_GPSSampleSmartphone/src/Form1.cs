@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.Windows.Forms;
 using Microsoft.WindowsMobile.Samples.Location;
 namespace GPSSampleSmartphone
@@ -166,7 +167,7 @@ namespace GPSSampleSmartphone
 
 
             String sURL;
-            sURL = "http://www.geocaching.com/seek/nearest.aspx?lat=" + pos.Latitude + "&lon=" + pos.Longitude;
+            sURL = "http://www.geocaching.com/seek/nearest.aspx?lat=" + pos.Latitude.ToString(CultureInfo.InvariantCulture) + "&lon=" + pos.Longitude.ToString(CultureInfo.InvariantCulture);
 
             // The browser is started as a separate process. Nothing here waits for it or checks
             // its result.

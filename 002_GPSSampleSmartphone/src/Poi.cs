@@ -291,11 +291,12 @@ namespace GPSSampleSmartphone
 					}
 					catch (SqlCeException ex)
 					{
-						// After a rollback the remaining rows are still attempted, and the commit
+						// After a rollback the remaining rows are not attempted, and the commit
 						// below is skipped.
 						transactionstatus = false;
 						ceTransaction.Rollback();
 						showexception(ex,Cmd.CommandText);
+						break;
 					}
 				}
 			}
@@ -410,6 +411,7 @@ namespace GPSSampleSmartphone
 						transactionstatus = false;
 						ceTransaction.Rollback();
 						showexception(ex,Cmd.CommandText);
+						break;
 					}
 				}
 			}

@@ -269,11 +269,12 @@ namespace GPSSampleSmartphone
 					}
 					catch (System.Data.SqlServerCe.SqlCeException exnq)
 					{
-						// After a failure the transaction is rolled back and the loop goes on, so
-						// later rows still run; nothing is committed.
+						// After a failure the transaction is rolled back and the loop ends, so
+						// later rows do not run; nothing is committed.
 						committransaction = false;
 						t.Rollback();
 						showexception(exnq, d.CommandText);
+						break;
 					}
 				}
 			}
@@ -370,6 +371,7 @@ namespace GPSSampleSmartphone
 						committransaction = false;
 						t.Rollback();
 						showexception(exnq, d.CommandText);
+						break;
 					}
 				}
 			}

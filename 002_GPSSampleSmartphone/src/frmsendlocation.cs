@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.Text;
 using System.Windows.Forms;
 using Microsoft.WindowsMobile.Forms;
@@ -102,8 +103,8 @@ namespace GPSSampleSmartphone
 
                 //Set the initial directory to the application folder
                 dlgPicture.InitialDirectory = Core.RunningDir();
-                // The attachment is taken from this fixed path, not from the dialog's result, so
-                // any older file there is deleted first.
+                // Any older file at the default path is deleted first; the attachment is the file
+                // the dialog reports.
                 s = dlgPicture.InitialDirectory;
                 if (!s.EndsWith(Path.DirectorySeparatorChar.ToString())) s += Path.DirectorySeparatorChar;
                 s += dlgPicture.DefaultFileName;
@@ -119,6 +120,7 @@ namespace GPSSampleSmartphone
                     {
                         s = "";
                     }
+                    else s = dlgPicture.FileName;
                     
                 }
                 catch {
@@ -158,7 +160,8 @@ namespace GPSSampleSmartphone
                 mail.Attachments.Add(new Microsoft.WindowsMobile.PocketOutlook.Attachment(s));
             }
             sb.Append("Click For Map Of Approximate Location\r\n\r\n");
-            sb.Append("http://maps.live.com/default.aspx?v=2&cp=" + Latitude + "~" + Longitude + "&dir=0&alt=-1000&encType=1&lvl=17&tilt=-90&sp=an." + Latitude+"_" + Longitude+"_Location%20At_" + DateTime.Now.ToShortTimeString() );
+            string lat = Latitude.ToString(CultureInfo.InvariantCulture), lon = Longitude.ToString(CultureInfo.InvariantCulture);
+            sb.Append("http://maps.live.com/default.aspx?v=2&cp=" + lat + "~" + lon + "&dir=0&alt=-1000&encType=1&lvl=17&tilt=-90&sp=an." + lat+"_" + lon+"_Location%20At_" + DateTime.Now.ToShortTimeString() );
             sb.Append("\r\n\r\n");
             sb.Append("Created By Sample Author http://www.sampleauthor.example\r\n\r\n");
 
@@ -318,6 +321,8 @@ namespace GPSSampleSmartphone
             get_data();
             // Cleared only after get_data, so the binding events above stay ignored.
             setupmode = false;
+            // Send needs a recipient and an account to send through.
+            mnusend.Enabled = cbrecipiants.SelectedIndex > -1 && cbaccounts.SelectedIndex > -1;
 
             cbrecipiants.Focus();
         }
