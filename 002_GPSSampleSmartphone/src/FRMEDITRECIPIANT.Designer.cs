@@ -50,7 +50,7 @@ namespace GPSSampleSmartphone
             // mnok
             // 
             this.mnok.Text = "OK";
-            this.mnok.Click += new System.EventHandler(this.mnokl_Click);
+            this.mnok.Click += new System.EventHandler(this.mnok_Click);
             // 
             // lbname
             // 

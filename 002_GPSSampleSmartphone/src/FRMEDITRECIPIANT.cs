@@ -25,7 +25,7 @@ namespace GPSSampleSmartphone
         /// <summary>
         /// Both text boxes overwrite the record before Update saves it.
         /// </summary>
-        private void mnokl_Click(object sender, EventArgs e)
+        private void mnok_Click(object sender, EventArgs e)
         {
             Rec.Email = tbemailsel.Text;
             Rec.Fileas = tbnamesel.Text;

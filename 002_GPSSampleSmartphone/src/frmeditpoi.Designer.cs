@@ -52,7 +52,7 @@ namespace GPSSampleSmartphone
             // mnok
             // 
             this.mnok.Text = "OK";
-            this.mnok.Click += new System.EventHandler(this.mnokl_Click);
+            this.mnok.Click += new System.EventHandler(this.mnok_Click);
             // 
             // lbname
             // 
@@ -115,7 +115,7 @@ namespace GPSSampleSmartphone
             this.Menu = this.mainMenu1;
             this.Name = "frmeditpoi";
             this.Text = "POI";
-            this.Load += new System.EventHandler(this.frmeditrecipiant_Load);
+            this.Load += new System.EventHandler(this.frmeditpoi_Load);
             this.ResumeLayout(false);
 
         }

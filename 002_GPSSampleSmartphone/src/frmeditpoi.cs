@@ -25,7 +25,7 @@ namespace GPSSampleSmartphone
         /// <summary>
         /// Only the name is written back. Latitude and longitude are shown as read-only labels.
         /// </summary>
-        private void mnokl_Click(object sender, EventArgs e)
+        private void mnok_Click(object sender, EventArgs e)
         {
             OurPoi.Name = tbnamesel.Text;
             OurPoi.Update();
@@ -35,7 +35,7 @@ namespace GPSSampleSmartphone
         /// <summary>
         /// OurPoi must be set before the form is shown; Load reads it directly.
         /// </summary>
-        private void frmeditrecipiant_Load(object sender, EventArgs e)
+        private void frmeditpoi_Load(object sender, EventArgs e)
         {
             tbnamesel.Text = OurPoi.Name;
             latitudesel.Text = OurPoi.Lat_.ToString("0.0000");

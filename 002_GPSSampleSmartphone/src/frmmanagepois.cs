@@ -89,19 +89,19 @@ namespace GPSSampleSmartphone
 			this.Menu = this.mainMenu1;
 			this.Name = "frmmanagepois";
 			this.Text = "POIs";
-			this.Load += new System.EventHandler(this.frmmanagerecipiants_Load);
+			this.Load += new System.EventHandler(this.frmmanagepois_Load);
 			this.ResumeLayout(false);
 		}
 		#endregion
 		
 		private System.ComponentModel.IContainer components = null;
-		Poi[] recs = new Poi[0];
+		Poi[] pois = new Poi[0];
 		/// <summary>
 		/// True only after a load has found rows, so it is false until the form has loaded.
 		/// </summary>
 		public bool HavePois
 		{
-			get { return recs.Length > 0; }
+			get { return pois.Length > 0; }
 		}
 
 		public frmmanagepois()
@@ -117,17 +117,14 @@ namespace GPSSampleSmartphone
 			this.DialogResult = DialogResult.Cancel;
 		}
 
-		/// <summary>
-		/// InitializeComponent wires this handler to Load under this name.
-		/// </summary>
-		private void frmmanagerecipiants_Load(object sender, System.EventArgs e)
+		private void frmmanagepois_Load(object sender, System.EventArgs e)
 		{
 			dataGrid1.TableStyles.Clear();
 			int dpi = Core.DPI(this);
 			dataGrid1.TableStyles.Add( Poi.GridStyle1(dpi) );
 
 			get_data();
-			if( recs.Length > 0 )
+			if( pois.Length > 0 )
 			{
 				dataGrid1.Select(0);
 			}
@@ -139,12 +136,12 @@ namespace GPSSampleSmartphone
 			// Lets the wait cursor appear before the query runs on the UI thread.
 			Application.DoEvents();
 			PoiAggregate ag = new PoiAggregate();
-			recs = ag.GetAll();
+			pois = ag.GetAll();
 			ag.Dispose();
 			// With no rows, the grid is hidden instead of being shown empty.
-			if( recs.Length > 0 )
+			if( pois.Length > 0 )
 			{
-				dataGrid1.DataSource = recs;
+				dataGrid1.DataSource = pois;
 				dataGrid1.Visible = true;
 			}
 			else
@@ -158,7 +155,7 @@ namespace GPSSampleSmartphone
 		private void mnudelete_Click(object sender, System.EventArgs e)
 		{
 			int row = dataGrid1.CurrentCell.RowNumber;
-			recs[row].Delete();
+			pois[row].Delete();
 			get_data();
 		}
 
@@ -170,7 +167,7 @@ namespace GPSSampleSmartphone
 		void button_handler()
 		{
 			// With no rows there is no current cell, so leave before reading CurrentCell.
-			if( recs.Length == 0 )
+			if( pois.Length == 0 )
 			{
 				mnudelete.Enabled = false;
 				mnuedit.Enabled = false;
@@ -186,7 +183,7 @@ namespace GPSSampleSmartphone
 		{
 			int row = dataGrid1.CurrentCell.RowNumber;
 			frmeditpoi dlg = new frmeditpoi();
-			dlg.OurPoi = recs[row];
+			dlg.OurPoi = pois[row];
 			DialogResult dr = dlg.ShowDialog();
 			dlg.Dispose();
 			// Reloads only on OK, so a cancelled edit leaves the grid as it was.
