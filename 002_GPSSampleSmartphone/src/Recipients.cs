@@ -163,38 +163,38 @@ namespace GPSSampleSmartphone
 			}
 			if (doinsert) 
 			{
-				SqlCeParameter[] b = this.GetInsertValues();
+				SqlCeParameter[] prms = this.GetInsertValues();
 				// Wraps the single parameter set as row 0 of a one-row grid, the shape BulkInsert
 				// and BulkUpdate expect.
-				SqlCeParameter[,] p = new SqlCeParameter[1,b.Length];
-				int c = 0;
-				foreach(SqlCeParameter a in b)
+				SqlCeParameter[,] ourparams = new SqlCeParameter[1,prms.Length];
+				int i = 0;
+				foreach(SqlCeParameter prm in prms)
 				{
-					p[0,c] = a;
-					c = c + 1;
+					ourparams[0,i] = prm;
+					i = i + 1;
 				}
-				this.BulkInsert(p);
+				this.BulkInsert(ourparams);
 				keyintegrity = false;
 			}
 			else
 			{
-				SqlCeParameter[] b = this.GetUpdateValues();
-				SqlCeParameter[,] p = new SqlCeParameter[1,b.Length];
-				int c = 0;
-				foreach(SqlCeParameter a in b)
+				SqlCeParameter[] prms = this.GetUpdateValues();
+				SqlCeParameter[,] ourparams = new SqlCeParameter[1,prms.Length];
+				int i = 0;
+				foreach(SqlCeParameter prm in prms)
 				{
-					p[0,c] = a;
-					c = c + 1;
+					ourparams[0,i] = prm;
+					i = i + 1;
 				}
-				this.BulkUpdate(p);
+				this.BulkUpdate(ourparams);
 			}
 		}
 
 		public object BulkInsert(SqlCeParameter[,] ourparams)
 		{
-			object oi = null;
+			object identity = null;
 			// An empty grid returns null without touching the connection.
-			if (ourparams.GetLength(0) == 0) return oi;
+			if (ourparams.GetLength(0) == 0) return identity;
 			StringBuilder s = new StringBuilder();
 			s.Append("INSERT INTO ");
 			s.Append(tablename + " ");
@@ -214,19 +214,19 @@ namespace GPSSampleSmartphone
 			// Remembers whether the connection was already open so that only a connection opened
 			// here is closed again.
 			bool wasopen = (Cn != null && Cn.State == ConnectionState.Open);
-			SqlCeCommand d = null;
-			SqlCeTransaction t = null;
+			SqlCeCommand cmd = null;
+			SqlCeTransaction transaction = null;
 			bool committransaction = true;
 			try
 			{
 				if(!(wasopen)) this.Open();
-				t = Cn.BeginTransaction();
-				d = new SqlCeCommand(s.ToString(), Cn, t);
+				transaction = Cn.BeginTransaction();
+				cmd = new SqlCeCommand(s.ToString(), Cn, transaction);
 			}
 			catch
 			{
-				if(d != null) d.Dispose();
-				if(t != null) t.Dispose();
+				if(cmd != null) cmd.Dispose();
+				if(transaction != null) transaction.Dispose();
 				if(!(wasopen)) this.Close();
 				showexception("Sql - Could Not Open Db Connection", s.ToString());
 				return null;
@@ -235,22 +235,22 @@ namespace GPSSampleSmartphone
 			{
 				// Row 0's parameter objects become the command's parameters, so later rows only
 				// copy in their values.
-				d.Parameters.Add(ourparams[0,i]);
+				cmd.Parameters.Add(ourparams[0,i]);
 			}
 			// More than one row prepares the command once and reruns it with each row's values.
 			if (ourparams.GetLength(0) > 1)
 			{
 				try
 				{
-					d.Prepare();
+					cmd.Prepare();
 				}
 				catch
 				{
-					if(d != null) d.Dispose();
-					if(t != null) t.Dispose();
+					if(cmd != null) cmd.Dispose();
+					if(transaction != null) transaction.Dispose();
 					if(!(wasopen)) this.Close();
 					showexception("Sql - Could Not Prepare Parameters", s.ToString());
-					return oi;
+					return identity;
 				}
 				for(int j = 0; j < ourparams.GetLength(0); j++)
 				{
@@ -260,20 +260,20 @@ namespace GPSSampleSmartphone
 						{
 							// Values are copied by position, so every row must list its parameters
 							// in the same order as row 0.
-							d.Parameters[i].Value = ourparams[j,i].Value;
+							cmd.Parameters[i].Value = ourparams[j,i].Value;
 						}
 					}
 					try
 					{
-						d.ExecuteNonQuery();
+						cmd.ExecuteNonQuery();
 					}
-					catch (System.Data.SqlServerCe.SqlCeException exnq)
+					catch (System.Data.SqlServerCe.SqlCeException ex)
 					{
 						// After a failure the transaction is rolled back and the loop ends, so
 						// later rows do not run; nothing is committed.
 						committransaction = false;
-						t.Rollback();
-						showexception(exnq, d.CommandText);
+						transaction.Rollback();
+						showexception(ex, cmd.CommandText);
 						break;
 					}
 				}
@@ -282,26 +282,26 @@ namespace GPSSampleSmartphone
 			{
 				try
 				{
-					d.ExecuteNonQuery();
+					cmd.ExecuteNonQuery();
 					// Reuses the same command and transaction to read the identity value from this
 					// insert.
-					d.CommandText = "SELECT @@IDENTITY";
-					oi = DbToString(d.ExecuteScalar());
+					cmd.CommandText = "SELECT @@IDENTITY";
+					identity = DbToString(cmd.ExecuteScalar());
 				}
-				catch (System.Data.SqlServerCe.SqlCeException exmanualid)
+				catch (System.Data.SqlServerCe.SqlCeException ex)
 				{
 					committransaction = false;
-					t.Rollback();
-					showexception(exmanualid, d.CommandText);
+					transaction.Rollback();
+					showexception(ex, cmd.CommandText);
 				}
 			}
 			// Commits only when no statement failed; after a rollback the transaction is just
 			// disposed.
-			if(committransaction) if(t != null) t.Commit();
-			if(d != null) d.Dispose();
-			if(t != null) t.Dispose();
+			if(committransaction) if(transaction != null) transaction.Commit();
+			if(cmd != null) cmd.Dispose();
+			if(transaction != null) transaction.Dispose();
 			if(!(wasopen)) this.Close();
-			return oi;
+			return identity;
 		}
 
 		public void BulkUpdate(SqlCeParameter[,] ourparams)
@@ -318,37 +318,37 @@ namespace GPSSampleSmartphone
 			s.Append("[ROWID] = @rowid ");
 			// Reads Cn.State without the null check BulkInsert has, so Cn must already exist here.
 			bool wasopen = (Cn.State == ConnectionState.Open);
-			SqlCeCommand d = null;
-			SqlCeTransaction t = null;
+			SqlCeCommand cmd = null;
+			SqlCeTransaction transaction = null;
 			bool committransaction = true;
 			try
 			{
 				if(!(wasopen))this.Open();
-				t = Cn.BeginTransaction();
-				d = new SqlCeCommand(s.ToString(), Cn, t);
+				transaction = Cn.BeginTransaction();
+				cmd = new SqlCeCommand(s.ToString(), Cn, transaction);
 			}
 			catch
 			{
-				if(d != null) d.Dispose();
-				if(t != null) t.Dispose();
+				if(cmd != null) cmd.Dispose();
+				if(transaction != null) transaction.Dispose();
 				if(!(wasopen)) this.Close();
 				showexception("Sql - Could Not Open Db Connection", s.ToString());
 				return;
 			}
 			for(int i = 0; i < ourparams.GetLength(1); i++)
 			{
-				d.Parameters.Add(ourparams[0,i]);
+				cmd.Parameters.Add(ourparams[0,i]);
 			}
 			if (ourparams.GetLength(0) > 1)
 			{
 				try
 				{
-					d.Prepare();
+					cmd.Prepare();
 				}
 				catch
 				{
-					if(d != null) d.Dispose();
-					if(t != null) t.Dispose();
+					if(cmd != null) cmd.Dispose();
+					if(transaction != null) transaction.Dispose();
 					if(!(wasopen)) this.Close();
 					showexception("Sql - Could Not Prepare Parameters", s.ToString());
 					return;
@@ -359,18 +359,18 @@ namespace GPSSampleSmartphone
 					{
 						for(int i = 0; i < ourparams.GetLength(1); i++)
 						{
-							d.Parameters[i].Value = ourparams[j,i].Value;
+							cmd.Parameters[i].Value = ourparams[j,i].Value;
 						}
 					}
 					try
 					{
-						d.ExecuteNonQuery();
+						cmd.ExecuteNonQuery();
 					}
-					catch (System.Data.SqlServerCe.SqlCeException exnq)
+					catch (System.Data.SqlServerCe.SqlCeException ex)
 					{
 						committransaction = false;
-						t.Rollback();
-						showexception(exnq, d.CommandText);
+						transaction.Rollback();
+						showexception(ex, cmd.CommandText);
 						break;
 					}
 				}
@@ -379,18 +379,18 @@ namespace GPSSampleSmartphone
 			{
 				try
 				{
-					d.ExecuteNonQuery();
+					cmd.ExecuteNonQuery();
 				}
-				catch (System.Data.SqlServerCe.SqlCeException exmanualid)
+				catch (System.Data.SqlServerCe.SqlCeException ex)
 				{
 					committransaction = false;
-					t.Rollback();
-					showexception(exmanualid, d.CommandText);
+					transaction.Rollback();
+					showexception(ex, cmd.CommandText);
 				}
 			}
-			if(committransaction) if(t != null) t.Commit();
-			if(d != null) d.Dispose();
-			if(t != null) t.Dispose();
+			if(committransaction) if(transaction != null) transaction.Commit();
+			if(cmd != null) cmd.Dispose();
+			if(transaction != null) transaction.Dispose();
 			if(!(wasopen)) this.Close();
 		}
 

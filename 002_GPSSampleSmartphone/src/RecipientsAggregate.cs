@@ -44,25 +44,25 @@ namespace GPSSampleSmartphone
 			if (dta.Length == 0) return;
 			SqlCeParameter[,] ourparams = null;
 			int i = 0;
-			foreach(Recipients t in dta)
+			foreach(Recipients rec in dta)
 			{
 				//get the update or insert values
-				SqlCeParameter[] p = isinsert?t.GetInsertValues():t.GetUpdateValues();
+				SqlCeParameter[] prms = isinsert?rec.GetInsertValues():rec.GetUpdateValues();
 				if (i == 0)
 				{
 					// The grid is sized from the first record, since every record gives the same
 					// number of parameters.
-					ourparams = new SqlCeParameter[dta.Length,p.Length];
+					ourparams = new SqlCeParameter[dta.Length,prms.Length];
 				}
-				for(int j = 0; j < p.Length; j++)
+				for(int j = 0; j < prms.Length; j++)
 				{
-					ourparams[i,j] = p[j];				
+					ourparams[i,j] = prms[j];				
 				}
 				i = i + 1;
 				// The batch runs only after the last record has been added to the grid.
 				if (i == dta.Length)
 				{
-					if(isinsert) t.BulkInsert(ourparams); else t.BulkUpdate(ourparams);
+					if(isinsert) rec.BulkInsert(ourparams); else rec.BulkUpdate(ourparams);
 				}
 			}
 		}
@@ -84,25 +84,25 @@ namespace GPSSampleSmartphone
 			s.Append("SELECT LastUploadedGen,SentGen80 "); 
 			s.Append("FROM "); 
 			s.Append("__sysMergeSubscriptions");
-			SqlCeDataReader db = base.Sql(s.ToString());
+			SqlCeDataReader cursor = base.Sql(s.ToString());
 			int deviceig = 0;
 			int devicecg = 0;
 			int desktopig = 0;
 			int desktopcg = 0;
-			if (db != null)
+			if (cursor != null)
 			{
-				if(db.Read())
+				if(cursor.Read())
 				{
-					deviceig = Database.DbToInt(db[0]); //device ig
-					devicecg = Database.DbToInt(db[1]); //device cg
+					deviceig = Database.DbToInt(cursor[0]); //device ig
+					devicecg = Database.DbToInt(cursor[1]); //device cg
 					// The second Read is not checked; if it finds no row, the reads that follow
 					// will fail.
-					db.Read();
-					desktopig = Database.DbToInt(db[0]); //lastuploaded gen
-					desktopcg = Database.DbToInt(db[1]); //desktop cg
+					cursor.Read();
+					desktopig = Database.DbToInt(cursor[0]); //lastuploaded gen
+					desktopcg = Database.DbToInt(cursor[1]); //desktop cg
 				}
-				db.Dispose();
-				db.Close();
+				cursor.Dispose();
+				cursor.Close();
 			}
 			// Both device values are compared against LastUploadedGen; desktopcg is read but not
 			// used.
@@ -155,7 +155,7 @@ namespace GPSSampleSmartphone
 			if (!DoesTableExist()) throw new Exception("Table " + tablename + " Does Not Exist");
 			SqlCeResultSet cursor = null;
 			ArrayList dta = new ArrayList();
-			Recipients ta = null;
+			Recipients rec = null;
 			if (strsql.Length != 0)
 			{
 				StringBuilder s = new StringBuilder();
@@ -182,9 +182,9 @@ namespace GPSSampleSmartphone
 					Int32 pos = Database.DbToInt(cursor["POS"]);
 					// ROWID is parsed through its string form to build the Guid.
 					Guid rowid = new Guid(cursor["ROWID"].ToString());
-					ta = new Recipients(email, fileas, pos, rowid);
-					dta.Add(ta);
-					ta = null;
+					rec = new Recipients(email, fileas, pos, rowid);
+					dta.Add(rec);
+					rec = null;
 				}
 				cursor.Close();
 				cursor.Dispose();
