@@ -36,12 +36,12 @@ namespace GPSSampleSmartphone
             // The recipient and point counts are read once at startup to seed the flags that
             // enable the Send Location and POI's items. Each aggregate is disposed right after its
             // count is read.
-            RecipientsAggregate R = new RecipientsAggregate();
-            haverecipieants = R.Count() > 0;
-            R.Dispose();
-            PoiAggregate P = new PoiAggregate();
-            havepois = P.Count() > 0;
-            P.Dispose();
+            RecipientsAggregate ra = new RecipientsAggregate();
+            haverecipieants = ra.Count() > 0;
+            ra.Dispose();
+            PoiAggregate pa = new PoiAggregate();
+            havepois = pa.Count() > 0;
+            pa.Dispose();
         }
         private void exitMenuItem_Click(object sender, EventArgs e)
         {

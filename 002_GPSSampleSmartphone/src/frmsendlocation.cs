@@ -81,7 +81,7 @@ namespace GPSSampleSmartphone
             f.Dispose();
 
 
-            string s = "";
+            string photo = "";
             if (attachphoto)
             {
                 CameraCaptureDialog dlgPicture = new CameraCaptureDialog();
@@ -105,12 +105,12 @@ namespace GPSSampleSmartphone
                 dlgPicture.InitialDirectory = Core.RunningDir();
                 // Any older file at the default path is deleted first; the attachment is the file
                 // the dialog reports.
-                s = dlgPicture.InitialDirectory;
-                if (!s.EndsWith(Path.DirectorySeparatorChar.ToString())) s += Path.DirectorySeparatorChar;
-                s += dlgPicture.DefaultFileName;
-                if (File.Exists(s))
+                photo = dlgPicture.InitialDirectory;
+                if (!photo.EndsWith(Path.DirectorySeparatorChar.ToString())) photo += Path.DirectorySeparatorChar;
+                photo += dlgPicture.DefaultFileName;
+                if (File.Exists(photo))
                 {
-                    File.Delete(s);
+                    File.Delete(photo);
                 }
                 try
                 {
@@ -118,13 +118,13 @@ namespace GPSSampleSmartphone
                     Application.DoEvents();
                     if (r != DialogResult.OK)
                     {
-                        s = "";
+                        photo = "";
                     }
-                    else s = dlgPicture.FileName;
+                    else photo = dlgPicture.FileName;
                     
                 }
                 catch {
-                    s = "";
+                    photo = "";
                     System.Windows.Forms.MessageBox.Show("This Device Doesn't Have A Camera", "No Camera", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 }
                 finally
@@ -154,10 +154,10 @@ namespace GPSSampleSmartphone
                 sb.Append(lbmiles.Text + " from location to " + cbpois.SelectedValue.ToString() +" (as the crow flys) \r\n\r\n");
             }
             
-            if (s.Length > 0)
+            if (photo.Length > 0)
             {
                 sb.Append("Photo Attached Of Location\r\n");
-                mail.Attachments.Add(new Microsoft.WindowsMobile.PocketOutlook.Attachment(s));
+                mail.Attachments.Add(new Microsoft.WindowsMobile.PocketOutlook.Attachment(photo));
             }
             sb.Append("Click For Map Of Approximate Location\r\n\r\n");
             string lat = Latitude.ToString(CultureInfo.InvariantCulture), lon = Longitude.ToString(CultureInfo.InvariantCulture);

@@ -59,10 +59,10 @@ namespace GPSSampleSmartphone
         /// </summary>
         private void addterm(object sender)
         {
-            MenuItem S = (MenuItem)sender;
+            MenuItem item = (MenuItem)sender;
             if (tbmessage.Text.Length>0)tbmessage.Text += " ";
 
-            tbmessage.Text+=S.Text;
+            tbmessage.Text+=item.Text;
         }
 
         private void menuItem4_Click(object sender, EventArgs e)
