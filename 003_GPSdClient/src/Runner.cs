@@ -10,7 +10,7 @@ namespace GPSdClient
     public class Runner
     {
         private Socket server = null;
-        private Thread wsthread = null;
+        private Thread clientthread = null;
 
         private bool running = false;
         private string readbuffer = "";
@@ -32,10 +32,10 @@ namespace GPSdClient
         {
             // A background thread, so the process can exit after Main returns even while Receive
             // is blocked.
-            wsthread = new Thread(run);
-            wsthread.Name = "Socket Client";
-            wsthread.IsBackground = true;
-            wsthread.Start();
+            clientthread = new Thread(run);
+            clientthread.Name = "Socket Client";
+            clientthread.IsBackground = true;
+            clientthread.Start();
         }
 
         private void run()
@@ -125,11 +125,11 @@ namespace GPSdClient
                     if (end == -1)
                         break;
                     // Get it.
-                    string submstring = readbuffer.Substring(begin, end - begin);
+                    string sentence = readbuffer.Substring(begin, end - begin);
                     // Keep the rest of the buffer
                     readbuffer = readbuffer.Substring(end + 2);
                     // Fire an event to anything registered for it.
-                    GPSChanged(this,submstring);
+                    GPSChanged(this,sentence);
                     begin = readbuffer.IndexOf("$");
                 }
             }
