@@ -22,10 +22,7 @@ namespace GPSSampleSmartphone
 
         public static int DPI(Form frm)
         {
-            System.Drawing.SizeF sc = frm.CurrentAutoScaleDimensions;
-            int wWidth = (int)sc.Width;
-            
-            return wWidth;
+            return (int)frm.CurrentAutoScaleDimensions.Width;
             
             
         }
